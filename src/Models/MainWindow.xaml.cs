@@ -10,7 +10,6 @@ using System.Windows;
 using System.Windows.Controls;
 using MahApps.Metro.Controls;
 using PackageExplorer.Pages;
-using MahApps.Metro.Controls.Dialogs;
 using System.Runtime.CompilerServices;
 using System.ComponentModel;
 using MaterialDesignThemes.Wpf;
@@ -197,6 +196,14 @@ namespace PackageExplorer.Models
             }
         }
 
+        public bool IsLeftFilteredLibrariesEmpty
+        {
+            get
+            {
+                return LeftFilteredLibraries.Length == 0;
+            }
+        }
+
         string _rootPath;
 
         int _currentTab = -1;
@@ -212,21 +219,21 @@ namespace PackageExplorer.Models
             set
             {
                 _searchQuery = value;
-                // Every search-dependent cache is marked stale here, so each list is rebuilt on
-                // its next read.
-                OnPropertyChanged(nameof(FilteredLibraries));
-                OnPropertyChanged(nameof(IsFilteredLibrariesEmpty));
+                // Every search-dependent cache is marked stale before its notification, so the
+                // bindings that read it on the notification get the rebuilt list.
                 _filteredLibrariesSet = false;
                 _leftFilteredLibrariesSet = false;
+                OnPropertyChanged(nameof(FilteredLibraries));
+                OnPropertyChanged(nameof(IsFilteredLibrariesEmpty));
+                _filteredShowcaseExamplesSet = false;
                 OnPropertyChanged(nameof(FilteredShowcaseExamples));
                 OnPropertyChanged(nameof(IsFilteredShowcaseExamplesEmpty));
-                _filteredShowcaseExamplesSet = false;
-                OnPropertyChanged(nameof(CurrentExamples));
                 _currentExamplesSet = false;
-                OnPropertyChanged(nameof(CurrentTopics));
+                OnPropertyChanged(nameof(CurrentExamples));
                 _currentTopicsSet = false;
-                OnPropertyChanged(nameof(CurrentCodeSnippets));
+                OnPropertyChanged(nameof(CurrentTopics));
                 _currentCodeSnippetsSet = false;
+                OnPropertyChanged(nameof(CurrentCodeSnippets));
             }
         }
 
@@ -250,9 +257,9 @@ namespace PackageExplorer.Models
             set
             {
                 _leftSearchQuery = value;
+                _leftFilteredLibrariesSet = false;
                 OnPropertyChanged(nameof(LeftFilteredLibraries));
                 OnPropertyChanged(nameof(IsLeftFilteredLibrariesEmpty));
-                _leftFilteredLibrariesSet = false;
             }
         }
 
@@ -623,27 +630,6 @@ namespace PackageExplorer.Models
                             {
                                 topic.Title = line;
                             }
-                            // With a search active, only linked topics are tested. A linked topic
-                            // that does not match is skipped before indent and parent are updated,
-                            // so the next line's depth is compared with the last topic that was
-                            // added.
-                            if (!string.IsNullOrEmpty(SearchQuery) && topic.Url != null)
-                            {
-                                if (topic.Title.IndexOf(SearchQuery, StringComparison.OrdinalIgnoreCase) == -1)
-                                {
-                                    continue;
-                                }
-                                topic.ShouldKeep = true;
-                                // Marks the topics on the stack as kept, from the top down,
-                                // stopping at the first one already marked, because everything
-                                // below it was marked earlier.
-                                for (int i = stack.Count - 1; i >= 0; i--)
-                                {
-                                    var stackTopic = stack[i];
-                                    if (stackTopic.ShouldKeep) break;
-                                    stackTopic.ShouldKeep = true;
-                                }
-                            }
                             // A deeper line pushes the previous topic as the new container. Only
                             // one level is pushed, however many tabs the depth grows by.
                             if (currIndent > indent)
@@ -665,9 +651,27 @@ namespace PackageExplorer.Models
                             indent = currIndent;
 
                             parent = topic;
+                            // With a search active, only linked topics are tested. Every line is
+                            // added first, so the stack holds all the ancestors of a matching
+                            // topic; a linked topic that does not match stays unmarked and is
+                            // pruned below unless a topic under it matches.
+                            if (!string.IsNullOrEmpty(SearchQuery) && topic.Url != null
+                                && topic.Title.IndexOf(SearchQuery, StringComparison.OrdinalIgnoreCase) != -1)
+                            {
+                                topic.ShouldKeep = true;
+                                // Marks the topics on the stack as kept, from the top down,
+                                // stopping at the first one already marked, because everything
+                                // below it was marked earlier.
+                                for (int i = stack.Count - 1; i >= 0; i--)
+                                {
+                                    var stackTopic = stack[i];
+                                    if (stackTopic.ShouldKeep) break;
+                                    stackTopic.ShouldKeep = true;
+                                }
+                            }
                         }
 
-                        // Headings are always added while reading, so those with no matching
+                        // Topics are always added while reading, so those with no matching
                         // descendant are pruned only after the whole file has been read.
                         if (!string.IsNullOrEmpty(SearchQuery))
                         {

@@ -17,6 +17,8 @@ namespace PackageExplorer.Pages
 
 		private void Expand (ItemCollection items)
 		{
+			foreach (var item in items)
+				(TopicsTreeView.ItemContainerGenerator.ContainerFromItem(item) as TreeViewItem)?.ExpandSubtree();
 		}
 
 		private void PdTutorials_Loaded (object sender, RoutedEventArgs e)
