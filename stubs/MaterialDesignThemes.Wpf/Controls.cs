@@ -25,17 +25,17 @@ namespace MaterialDesignThemes.Wpf
 
     public class PaletteHelper
     {
-        /// <summary>
-        /// The one brush that every raised button paints with, so a new colour shows at once. The
-        /// style binds to it rather than holding it, since a style freezes the values it holds.
-        /// </summary>
-        public static SolidColorBrush PrimaryBrush { get; } = new SolidColorBrush(Color.FromRgb(0x67, 0x3A, 0xB7));
-
         static readonly Dictionary<string, Color> Primaries = new Dictionary<string, Color>
         {
             { "blue", Color.FromRgb(0x21, 0x96, 0xF3) },
             { "deeppurple", Color.FromRgb(0x67, 0x3A, 0xB7) },
         };
+
+        /// <summary>
+        /// The one brush that every raised button paints with, so a new colour shows at once. The
+        /// style binds to it rather than holding it, since a style freezes the values it holds.
+        /// </summary>
+        public static SolidColorBrush PrimaryBrush { get; } = new SolidColorBrush(Primaries["deeppurple"]);
 
         public void ReplacePrimaryColor(string name)
         {
