@@ -104,7 +104,7 @@ namespace PackageExplorer
 
 		private async void EmailButton_OnClick (object sender, RoutedEventArgs e)
 		{
-			Process.Start("mailto://support@sellatix.example");
+			Process.Start("mailto:support@sellatix.example");
 		}
 
 		private void OnClose (object sender, RoutedEventArgs e)

@@ -29,6 +29,9 @@ namespace PackageExplorer.Tests
                 "    ' Example Description : Packs files", "    Class ZipFolder", "        Sub Main()",
                 "            ' Main Code", "            Dim a = 1", "            ' End Main Code",
                 "        End Sub", "    End Class", "End Namespace", ""));
+            TestPackage.Put(dir, "VB/Module.vb", string.Join("\r\n",
+                "Imports System.IO", "Module Tools", "    ' Example Description : Reads", "    Sub Main()", "        ' Main Code",
+                "            Dim a = 1", "        Dim b = 2", "  ", "            Dim c = 3", "        ' End Main Code", "    End Sub", "End Module", ""));
             TestPackage.Put(dir, "CS/NoDescription.cs", string.Join("\r\n",
                 "namespace Samples", "{", "    // Main Code", "    var a = 1;", "    // End Main Code", "}", ""));
             return dir;
@@ -48,6 +51,11 @@ namespace PackageExplorer.Tests
             Assert.Null(vb.Exception);
             Assert.Equal("Packs files", vb.ExampleDescription);
             Assert.Equal("Imports System\r\n\r\n...\r\n\r\nDim a = 1", vb.ExampleCode);
+
+            // No Namespace line, a line indented less than the first and a short blank line.
+            var module = XmlDocExample.GetCodeExample(dir, "Module", false);
+            Assert.Null(module.Exception);
+            Assert.Equal("Imports System.IO\r\n\r\n...\r\n\r\n" + string.Join(NL, "Dim a = 1", "Dim b = 2", "", "Dim c = 3"), module.ExampleCode);
         }
 
         [Fact]

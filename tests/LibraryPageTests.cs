@@ -6,7 +6,7 @@ namespace PackageExplorer.Tests
 {
     public class LibraryPageTests
     {
-        const string Topics = "Getting Started\n\tSetup|setup.html\n\tIntro|intro.html\n\t\tDetails|details.html\nReference\n\tZipFile|zipfile.html\n";
+        const string Topics = "Getting Started\n\tSetup|setup.html\n\n\tIntro|intro.html\n\t\tDetails|details.html\n\t\nReference\n\t\tZipFile|zipfile.html\nIndex|index.html\n";
 
         static MainWindowViewModel Zip()
         {
@@ -31,11 +31,11 @@ namespace PackageExplorer.Tests
         }
 
         [Fact]
-        public void Tutorials_TreeFollowsTheTabs()
+        public void Tutorials_TreeFollowsTheTabs_PastBlankLinesAndAJumpOfTwoTabs()
         {
             var topics = Zip().CurrentTopics;
 
-            Assert.Equal(new[] { "Getting Started", "Reference" }, topics.Select(t => t.Title));
+            Assert.Equal(new[] { "Getting Started", "Reference", "Index" }, topics.Select(t => t.Title));
             Assert.Null(topics[0].Url);
             Assert.Equal(new[] { "Setup", "Intro" }, topics[0].Children.Select(t => t.Title));
             var details = topics[0].Children[1].Children.Single();

@@ -35,7 +35,10 @@ namespace PackageExplorer.Tests
         [Fact]
         public void Load_ReadmeWithoutTags_IsNoDemoButTheFoldersBelowItAreSearched()
         {
-            var model = new MainWindowViewModel(new[] { TestPackage.Write() });
+            var root = TestPackage.Write();
+            // A demo readme with no Components line belongs to no library but stops no load.
+            TestPackage.Put(root, "Samples/Loose/readme.txt", "Title: Loose\nTags: showcase");
+            var model = new MainWindowViewModel(new[] { root });
 
             var ftpTitles = model._packageInfo.Examples["Ftp"].Select(e => e.Title).ToArray();
             Assert.Contains("Ftp Upload", ftpTitles);

@@ -616,6 +616,8 @@ namespace PackageExplorer.Models
                         stack.Add(new TopicInfo());
                         while ((line = reader.ReadLine()) != null)
                         {
+                            // A blank or tabs-only line is no topic.
+                            if (string.IsNullOrWhiteSpace(line)) continue;
                             int currIndent = 0;
                             while (line[currIndent] == '\t') currIndent++;
                             var topic = new TopicInfo();
@@ -638,10 +640,11 @@ namespace PackageExplorer.Models
                             }
                             else if (currIndent < indent)
                             {
-                                // Pops one container per level of decrease. For example, going
-                                // from depth 2 back to 0 pops two. With "A", "\tB|b", "\t\tC|c",
-                                // "D", the result is A containing B containing C, followed by D.
-                                for (int i = indent; i > currIndent; i--)
+                                // Pops containers until no more are open than the new depth, so a
+                                // jump of several tabs, which pushed one, pops one. With "A",
+                                // "\tB|b", "\t\tC|c", "D", the result is A containing B containing
+                                // C, followed by D.
+                                while (stack.Count - 1 > currIndent)
                                 {
                                     stack.RemoveAt(stack.Count - 1);
                                 }

@@ -107,9 +107,9 @@ namespace PackageExplorer.Models {
                     ex.Featured = ex.Tags.Contains("featured");
                     var thumbnails = Directory.GetFiles(dir, "readme*.gif");
                     ex.ThumbnailPath = thumbnails.Length > 0 ? thumbnails[0] : null;
-                    // Components stays null when the readme has no Components line, so such a
-                    // readme ends the whole load with an exception.
-                    foreach (var componentName in ex.Components) {
+                    // Components stays null when the readme has no Components line; such a demo is
+                    // filed under no library.
+                    foreach (var componentName in ex.Components ?? new string[0]) {
                         List<ExampleInfo> lst;
                         if (!p.Examples.TryGetValue(componentName, out lst)) p.Examples[componentName] = lst = new List<ExampleInfo>();
                         lst.Add(ex);
@@ -134,13 +134,13 @@ namespace PackageExplorer.Models {
                         string line;
                         while ((line = rd.ReadLine()) != null) {
                             if (line.StartsWith("// Example Title :", StringComparison.Ordinal)) {
-                                // The prefix is matched without the trailing space but cut with
-                                // it, so one extra character is dropped from the value.
-                                ex.Title = line.Substring("// Example Title : ".Length).Trim();
+                                // The prefix is matched and cut without the trailing space, and
+                                // Trim removes it.
+                                ex.Title = line.Substring("// Example Title :".Length).Trim();
                             } else if (line.StartsWith("// Example Description :", StringComparison.Ordinal)) {
                                 ex.Description = line.Substring("// Example Description :".Length).Trim();
                             } else if (line.StartsWith("// Example Group :", StringComparison.Ordinal)) {
-                                ex.Group = line.Substring("// Example Group : ".Length).Trim();
+                                ex.Group = line.Substring("// Example Group :".Length).Trim();
                             }
                             // Runs once per line, so any group found on a later line still
                             // replaces "Misc".
@@ -151,8 +151,9 @@ namespace PackageExplorer.Models {
                     ex.Path = fpath;
                     // The first folder under the snippets root names the project, e.g.
                     // "...\CodeSnippets\Grid\Sort\a.cs" gives "Grid". A file lying directly in the
-                    // root yields -1 here and Substring then throws.
+                    // root names no project and is skipped.
                     int index = fpath.IndexOf('\\', cpath.Length + 1);
+                    if (index == -1) return ScanResult.Continue;
                     var projectName = fpath.Substring(cpath.Length + 1, index - cpath.Length - 1);
                     // A folder name that is not a known project is filed under every project that
                     // lists it in Related, and also under its own name.

@@ -13,7 +13,7 @@ namespace PackageExplorer.Pages
 		{
 			InitializeComponent();
 			// These handlers, together with the two at the end of the class, make the box
-			// read-only: typed text, Ctrl+V, Delete and Backspace are all swallowed.
+			// read-only: typed text, Ctrl+V, Ctrl+X, Delete and Backspace are all swallowed.
 			Codebox.PreviewTextInput += Codebox_PreviewTextInput;
 			Codebox.PreviewKeyDown += Codebox_PreviewKeyDown;
 
@@ -90,7 +90,7 @@ namespace PackageExplorer.Pages
 
 		private void Codebox_PreviewKeyDown (object sender, KeyEventArgs e)
 		{
-			if (e.Key == Key.V && Keyboard.Modifiers == ModifierKeys.Control)
+			if ((e.Key == Key.V || e.Key == Key.X) && Keyboard.Modifiers == ModifierKeys.Control)
 				e.Handled = true;
 			switch (e.Key)
 			{

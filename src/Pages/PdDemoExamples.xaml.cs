@@ -60,9 +60,9 @@ namespace PackageExplorer.Pages {
     internal static void OpenProject(object sender)
     {
       const string VER_SUFFIX = "_";
-      // Expects at least one .sln in the example folder; with none, the fallback below throws on
-      // index -1.
+      // An example folder with no .sln has no project to open.
       string[] files = Directory.GetFiles(((ExampleInfo)((Button)sender).DataContext).Path, "*.sln");
+      if (files.Length == 0) return;
       var fileToOpen = (string)null;
       // From 2015 on, the first solution whose name does not end in "_<digits>" wins, e.g.
       // "Demo.sln" over "Demo_2013.sln".

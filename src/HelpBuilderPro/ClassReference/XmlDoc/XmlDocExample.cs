@@ -319,8 +319,9 @@ namespace HelpBuilderPro.ClassReference.XmlDoc
 			// add using directives
 			sb = new StringBuilder();
 			// Only lines before the first "namespace" ("Namespace" for VB) are scanned for
-			// directives.
-			using (StringReader sr = new StringReader(exampleContents.Substring(0, exampleContents.IndexOf(csharp ? "namespace" : "Namespace", StringComparison.Ordinal))))
+			// directives; a file with none, such as a VB module, is scanned whole.
+			int iNamespace = exampleContents.IndexOf(csharp ? "namespace" : "Namespace", StringComparison.Ordinal);
+			using (StringReader sr = new StringReader(iNamespace == -1 ? exampleContents : exampleContents.Substring(0, iNamespace)))
 			{
 				string line;
 				while ((line = sr.ReadLine()) != null)
@@ -368,9 +369,9 @@ namespace HelpBuilderPro.ClassReference.XmlDoc
 
 		/// <summary>
 		/// Tabs become four spaces first. The first line's leading-space count is the indent, and
-		/// every later CRLF-separated line that starts with a space loses that many characters.
-		/// Example: with a first line "    a", a later line "        b" becomes "    b". Lines that
-		/// start with no space are kept whole.
+		/// every later CRLF-separated line loses up to that many leading spaces.
+		/// Example: with a first line "    a", a later line "        b" becomes "    b" and "  c"
+		/// becomes "c". Lines that start with no space are kept whole.
 		/// </summary>
 		public static string RemoveIndents(string content)
 		{
@@ -398,8 +399,8 @@ namespace HelpBuilderPro.ClassReference.XmlDoc
 				p2 = idx + 2;
 				if (p2 >= content.Length)
 					break;
-				if ((c = content[p2]) == ' ' || c == '\t')
-					p2 += p;
+				for (int skipped = 0; skipped < p && p2 < len && content[p2] == ' '; skipped++)
+					p2++;
 
 			} while (p2 < content.Length);
 			// Trim also removes leading and trailing blank lines.
