@@ -68,10 +68,10 @@ namespace PackageExplorer
 		{
 			// Falls back to the main project when no library is selected.
 			ProjectInfo proj = _model.SelectedLibrary ?? _model.MainProject;
-			string nameNoSpaces = MainWindowViewModel.GetName(proj);
+			string baseName = MainWindowViewModel.GetName(proj);
 
 			// With no name, the documentation site root opens.
-			if (nameNoSpaces == null)
+			if (baseName == null)
 			{
 				Process.Start("http://doc.componentpro.example");
 			}
@@ -80,14 +80,14 @@ namespace PackageExplorer
 				// Example: name "Zip" looks for RootPath\Help\Zip\ComponentPro.Zip.chm. If that
 				// file is absent, the project's OnlineHelpUrl is used, or a URL built from the
 				// same name.
-				string localPath = _model._packageInfo.RootPath + string.Format("\\Help\\{0}\\{1}.{2}.chm", nameNoSpaces, "ComponentPro", nameNoSpaces);
+				string localPath = _model._packageInfo.RootPath + string.Format("\\Help\\{0}\\{1}.{2}.chm", baseName, "ComponentPro", baseName);
 				if (File.Exists(localPath))
 				{
 					Process.Start(localPath);
 				}
 				else
 				{
-					Process.Start(string.IsNullOrEmpty(proj.OnlineHelpUrl) ? string.Format("http://doc.componentpro.example/{0}-{1}", "ComponentPro", nameNoSpaces) : proj.OnlineHelpUrl);
+					Process.Start(string.IsNullOrEmpty(proj.OnlineHelpUrl) ? string.Format("http://doc.componentpro.example/{0}-{1}", "ComponentPro", baseName) : proj.OnlineHelpUrl);
 				}
 			}
 		}

@@ -23,14 +23,14 @@ namespace PackageExplorer.Models {
         /// Folders are visited depth-first before the files of the same folder. Cancel from a
         /// folder stops this level only, and so does Cancel from a file; outer levels go on.
         /// </summary>
-        private static void ScanDir(string path, string dirPatten, string filePattern, ScanOpt scanOpt, Func<string, bool, ScanResult> dlg) {
+        private static void ScanDir(string path, string dirPattern, string filePattern, ScanOpt scanOpt, Func<string, bool, ScanResult> dlg) {
             if (scanOpt.HasFlag(ScanOpt.ScanDirs)) {
-                foreach (var dir in dirPatten != null ? Directory.GetDirectories(path, dirPatten) : Directory.GetDirectories(path)) {
+                foreach (var dir in dirPattern != null ? Directory.GetDirectories(path, dirPattern) : Directory.GetDirectories(path)) {
                     var r = dlg(dir, true);
                     if (r == ScanResult.Skip) continue;
                     if (r == ScanResult.Cancel) return;
                     if (scanOpt.HasFlag(ScanOpt.Recursive)) {
-                        ScanDir(dir, dirPatten, filePattern, scanOpt, dlg);
+                        ScanDir(dir, dirPattern, filePattern, scanOpt, dlg);
                     }
                 }
             }

@@ -58,7 +58,7 @@ namespace PackageExplorer.Pages
 
 		private void ShowCode (bool cs)
 		{
-			var codeInfo = TopicsTreeView.SelectedItem as CodeSnippetInfo;
+			var codeInfo = CodeSnippetsTreeView.SelectedItem as CodeSnippetInfo;
 
 			if (codeInfo == null)
 				return;

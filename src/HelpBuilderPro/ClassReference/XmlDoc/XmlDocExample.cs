@@ -100,15 +100,15 @@ namespace HelpBuilderPro.ClassReference.XmlDoc
 			string exampleDescription = null;
 
 			// strip "#RegionName" to "RegionName" and remove "#" part of filename in "exampleFile"
-			string MethodName;
+			string regionName;
 			// Only the last '#' splits, so "a#b#Run" reads file "a#b" and region "Run".
 			if (iPos != -1)
 			{
-				MethodName = exampleFile.Substring(iPos + 1);
+				regionName = exampleFile.Substring(iPos + 1);
 				exampleFile = exampleFile.Substring(0, iPos);
 			}
 			else
-				MethodName = null;
+				regionName = null;
 
 			// Example: directory "C:\S", file "Foo" and C# give "C:\S\CS\Foo.CS".
 			string filePath = sampleCodeDirectoryName + "\\" + Lang + "\\" + exampleFile + "." + Lang;
@@ -189,7 +189,7 @@ namespace HelpBuilderPro.ClassReference.XmlDoc
 			}
 			
 			StringBuilder sb, fsb;
-			if (MethodName != null)
+			if (regionName != null)
 			{
 				sb = new StringBuilder();
 				fsb = new StringBuilder();
@@ -197,7 +197,7 @@ namespace HelpBuilderPro.ClassReference.XmlDoc
 				// VB/CS: in case a region was specified, only get code from this region
 
 				// skip: "// Start: exampleName" and until comma (,) or until finds beggining of line
-				string start = (csharp ? CSStartRegion : VBStartRegion) + MethodName;
+				string start = (csharp ? CSStartRegion : VBStartRegion) + regionName;
 				// Each form requires the name to be followed by a space, comma or CRLF, so region
 				// "Foo" does not match "// Start: FooBar".
 				iAt = exampleContents.IndexOfAny(new string[] { start + " ", start + ",", start + RN });
@@ -272,7 +272,7 @@ namespace HelpBuilderPro.ClassReference.XmlDoc
 				}
 				else
 				{
-					example.Exception = new Exception(string.Format("Region '{0}' not found in '{1}'.", MethodName, filePath));
+					example.Exception = new Exception(string.Format("Region '{0}' not found in '{1}'.", regionName, filePath));
 					return example;
 				}
 			}
