@@ -38,18 +38,18 @@ namespace PackageExplorer
 			MenuToggleButton.IsChecked = false;
 		}
 		
-		private async void Home_OnClick (object sender, RoutedEventArgs e)
+		private void Home_OnClick (object sender, RoutedEventArgs e)
 		{			
 			_model.SelectedLibrary = null;
 			MenuToggleButton.IsChecked = false;
 		}
 
-		private async void OnTheme1 (object sender, RoutedEventArgs e)
+		private void OnTheme1 (object sender, RoutedEventArgs e)
 		{
 			ApplyPrimary("blue");
 		}
 
-		private async void OnTheme2 (object sender, RoutedEventArgs e)
+		private void OnTheme2 (object sender, RoutedEventArgs e)
 		{			
 			ApplyPrimary("deeppurple");
 		}
@@ -59,12 +59,12 @@ namespace PackageExplorer
 			new PaletteHelper().ReplacePrimaryColor(name);
 		}
 
-		private async void OpenFolder_OnClick (object sender, RoutedEventArgs e)
+		private void OpenFolder_OnClick (object sender, RoutedEventArgs e)
 		{
 			Process.Start(_model._packageInfo.RootPath);
 		}
 
-		private async void OpenOnlineHelp_OnClick (object sender, RoutedEventArgs e)
+		private void OpenOnlineHelp_OnClick (object sender, RoutedEventArgs e)
 		{
 			// Falls back to the main project when no library is selected.
 			ProjectInfo proj = _model.SelectedLibrary ?? _model.MainProject;
@@ -92,24 +92,24 @@ namespace PackageExplorer
 			}
 		}
 
-		private async void QAS_OnClick (object sender, RoutedEventArgs e)
+		private void QAS_OnClick (object sender, RoutedEventArgs e)
 		{
 			Process.Start("https://www.componentpro.example/qa?action=new-post");
 		}
 
-		private async void Purchase_OnClick (object sender, RoutedEventArgs e)
+		private void Purchase_OnClick (object sender, RoutedEventArgs e)
 		{
 			Process.Start("https://www.componentpro.example/purchase");
 		}
 
-		private async void EmailButton_OnClick (object sender, RoutedEventArgs e)
+		private void EmailButton_OnClick (object sender, RoutedEventArgs e)
 		{
 			Process.Start("mailto:support@sellatix.example");
 		}
 
 		private void OnClose (object sender, RoutedEventArgs e)
 		{
-			((MainWindow)Application.Current.MainWindow).Close();
+			Application.Current.MainWindow.Close();
 		}
 
 		private void AccIcon_PreviewMouseDown (object sender, MouseButtonEventArgs e)

@@ -237,8 +237,6 @@ namespace PackageExplorer.Models
             }
         }
 
-        bool _librariesSet;
-
         string _leftSearchQuery;
         public bool IsLeftSearchQueryEmpty
         {
@@ -363,8 +361,7 @@ namespace PackageExplorer.Models
                     var pathSet = new HashSet<string>();
                     foreach (var pair in _packageInfo.Examples)
                     {
-                        var componentExamples = pair.Value;
-                        foreach (var example in componentExamples)
+                        foreach (var example in pair.Value)
                         {
                             // The same example can be listed under several components. Its path is
                             // recorded before the search test, so each path is considered only
@@ -482,8 +479,7 @@ namespace PackageExplorer.Models
                     var pathSet = new HashSet<string>();
                     foreach (var pair in _packageInfo.Examples)
                     {
-                        var componentExamples = pair.Value;
-                        foreach (var example in componentExamples)
+                        foreach (var example in pair.Value)
                         {
                             // Keeps examples whose Components include the selected library's Name,
                             // one per path, as in FilteredShowcaseExamples.
@@ -652,8 +648,6 @@ namespace PackageExplorer.Models
                             stack[stack.Count - 1].Children.Add(topic);
                             parent = topic;
                             indent = currIndent;
-
-                            parent = topic;
                             // With a search active, only linked topics are tested. Every line is
                             // added first, so the stack holds all the ancestors of a matching
                             // topic; a linked topic that does not match stays unmarked and is

@@ -26,8 +26,7 @@ namespace PackageExplorer.Pages {
     /// Each product button's DataContext is the ProjectInfo it shows.
     /// </summary>
     private void Explore_OnClick(object sender, RoutedEventArgs e) {
-      var library = (ProjectInfo)((Button)sender).DataContext;
-      MainWindow._model.SelectedLibrary = library;
+      MainWindow._model.SelectedLibrary = (ProjectInfo)((Button)sender).DataContext;
     }
 
     private void OpenWebpage_OnClick(object sender, RoutedEventArgs e) {

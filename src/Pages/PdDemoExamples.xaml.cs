@@ -63,7 +63,7 @@ namespace PackageExplorer.Pages {
       // An example folder with no .sln has no project to open.
       string[] files = Directory.GetFiles(((ExampleInfo)((Button)sender).DataContext).Path, "*.sln");
       if (files.Length == 0) return;
-      var fileToOpen = (string)null;
+      string fileToOpen = null;
       // From 2015 on, the first solution whose name does not end in "_<digits>" wins, e.g.
       // "Demo.sln" over "Demo_2013.sln".
       if (HighestVsVersion >= 2015)
