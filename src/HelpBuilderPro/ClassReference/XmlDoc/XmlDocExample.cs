@@ -288,8 +288,8 @@ namespace HelpBuilderPro.ClassReference.XmlDoc
 
 				// ignore length of "// Main Code\r\n"
 				iAt		+= csharp ? CSMainCodeRegion.Length : VBMainCodeRegion.Length;
-				// Adding 2 steps over the CRLF so the code starts on the line after the marker.
-				iAt		= exampleContents.IndexOf(RN, iAt, StringComparison.Ordinal) + 2;
+				// Adding RN.Length steps over the CRLF so the code starts on the line after the marker.
+				iAt		= exampleContents.IndexOf(RN, iAt, StringComparison.Ordinal) + RN.Length;
 				
 				// get end of region
 				iAt2	= exampleContents.IndexOf(csharp ? CSEndMainCodeRegion : VBEndMainCodeRegion, StringComparison.Ordinal);
@@ -395,8 +395,8 @@ namespace HelpBuilderPro.ClassReference.XmlDoc
 					break;
 				}
 
-				sb.Append(content.Substring(p2, idx - p2 + 2));
-				p2 = idx + 2;
+				sb.Append(content.Substring(p2, idx - p2 + RN.Length));
+				p2 = idx + RN.Length;
 				if (p2 >= content.Length)
 					break;
 				for (int skipped = 0; skipped < p && p2 < len && content[p2] == ' '; skipped++)
